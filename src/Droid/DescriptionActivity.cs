@@ -16,6 +16,8 @@ using Android.Util;
 
 namespace Ixtelio.Droid
 {
+	using Color = Android.Graphics.Color;
+
 	/// <summary>
 	/// Locked to portrait, so the pager state is not rebuilt by rotation.
 	/// </summary>
