@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 
 using Android.Runtime;
 using Xunit;
@@ -17,18 +18,44 @@ namespace Ixtelio.Tests
         readonly StringWriter output = new StringWriter();
 
         /// <summary>
+        /// The splash's delay and the voice's timer run on the thread pool, which starts with one
+        /// thread a core; more threads keep them on time on a small machine. One boot past the splash
+        /// warms the code up, so that each test's `wait 1500` is a user's.
+        /// </summary>
+        static App()
+        {
+            ThreadPool.SetMinThreads(16, 16);
+            var warm = new App();
+            for (int i = 0; i < 100 && !warm.Output.Contains("start: MainActivity"); i++)
+            {
+                warm.Do("wait 50");
+            }
+        }
+
+        /// <summary>
         /// A new HOME is a first run; the same HOME again is a restart of the app.
         /// </summary>
         public App(string home = null)
         {
             Home = home ?? Directory.CreateTempSubdirectory("ixtelio").FullName;
             Environment.SetEnvironmentVariable("HOME", Home);
-            // The app keeps one DataManager a process; a restart makes a fresh one.
-            typeof(DataManager).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Device.Boot(typeof(Const).Assembly, output);
+            // The app keeps one DataManager a process; a restart makes a fresh one. The splash does
+            // not use it, and it needs the booted Application.Context.
+            typeof(DataManager).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         public string Home { get; }
+
+        /// <summary>
+        /// Booted and past the splash: the main screen, with the tutorial over it on a first run.
+        /// </summary>
+        public static App Started(string home = null)
+        {
+            var app = new App(home);
+            app.Do("wait 1500");
+            return app;
+        }
 
         public string Output { get { return output.ToString(); } }
 

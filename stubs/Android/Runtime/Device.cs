@@ -150,6 +150,10 @@ namespace Android.Runtime
             Drain();
             var args = text.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             string Arg(int i) => i < args.Length ? args[i] : throw new ArgumentException(args[0] + ": missing argument");
+            if (picker != null && !new[] { "screen", "pick", "back", "wait", "quit" }.Contains(args[0]))
+            {
+                throw new ArgumentException("the gallery is in front: pick <file> or pick cancel");
+            }
             switch (args[0])
             {
                 case "screen":
