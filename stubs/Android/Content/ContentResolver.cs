@@ -47,12 +47,6 @@ namespace Android.Content
         public ICursor Query(Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
             var columns = projection ?? new[] { "_id", MediaStore.MediaColumns.Data };
-            var bad = columns.FirstOrDefault(c => c != "_id" && c != MediaStore.MediaColumns.Data);
-            if (bad != null)
-            {
-                throw new Java.Lang.IllegalArgumentException("Invalid column " + bad);
-            }
-
             IEnumerable<int> ids;
             if (uri.ToString() == MediaStore.Images.Media.ExternalContentUri.ToString())
             {

@@ -42,10 +42,6 @@ namespace Android.Graphics
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {
             var p = Live("Can't compress a recycled bitmap");
-            if (quality < 0 || quality > 100)
-            {
-                throw new Java.Lang.IllegalArgumentException("quality must be 0..100");
-            }
             var f = format == CompressFormat.Png ? SKEncodedImageFormat.Png
                 : format == CompressFormat.Jpeg ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Webp;
             return p.Encode(stream, f, quality);
@@ -53,10 +49,6 @@ namespace Android.Graphics
 
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
         {
-            if (dstWidth <= 0 || dstHeight <= 0)
-            {
-                throw new Java.Lang.IllegalArgumentException("width and height must be > 0");
-            }
             var m = new Matrix();
             m.M = SKMatrix.CreateScale(dstWidth / (float)src.Width, dstHeight / (float)src.Height);
             return CreateBitmap(src, 0, 0, src.Width, src.Height, m, filter);
@@ -69,10 +61,6 @@ namespace Android.Graphics
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
             var src = source.Live("cannot use a recycled source in createBitmap");
-            if (x < 0 || y < 0 || width <= 0 || height <= 0 || x + width > source.Width || y + height > source.Height)
-            {
-                throw new Java.Lang.IllegalArgumentException("the area must be non-empty and lie within the bitmap");
-            }
             var matrix = m == null ? SKMatrix.Identity : m.M;
             if (x == 0 && y == 0 && width == source.Width && height == source.Height && matrix.IsIdentity)
             {

@@ -15,10 +15,6 @@ namespace Android.Media
 
         public ExifInterface(string filename)
         {
-            if (filename == null)
-            {
-                throw new System.ArgumentNullException(nameof(filename));
-            }
             if (!File.Exists(filename))
             {
                 throw new FileNotFoundException(filename + " (No such file or directory)", filename);

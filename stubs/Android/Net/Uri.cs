@@ -47,10 +47,6 @@ namespace Android.Net
 
         public static Uri Parse(string uriString)
         {
-            if (uriString == null)
-            {
-                throw new System.ArgumentNullException(nameof(uriString));
-            }
             return new Uri(uriString);
         }
 
