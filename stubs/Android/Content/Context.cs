@@ -104,14 +104,11 @@ namespace Android.Content
         }
 
         public Intent PutExtra(string name, int value) { extras.PutInt(name, value); return this; }
-        public Intent PutExtra(string name, long value) { extras.PutLong(name, value); return this; }
         public Intent PutExtra(string name, bool value) { extras.PutBoolean(name, value); return this; }
         public Intent PutExtra(string name, string value) { extras.PutString(name, value); return this; }
         public Intent PutExtra(string name, Android.OS.Bundle value) { extras.PutBundle(name, value); return this; }
         public int GetIntExtra(string name, int defaultValue) { return extras.GetInt(name, defaultValue); }
-        public long GetLongExtra(string name, long defaultValue) { return extras.GetLong(name, defaultValue); }
         public bool GetBooleanExtra(string name, bool defaultValue) { return extras.GetBoolean(name, defaultValue); }
-        public string GetStringExtra(string name) { return extras.GetString(name); }
         public Android.OS.Bundle GetBundleExtra(string name) { return extras.GetBundle(name); }
     }
 

@@ -53,11 +53,11 @@ namespace Android.Graphics
         public float StrokeWidth { get; set; }
         public Cap StrokeCap { get; set; }
         public bool AntiAlias { get; set; }
-        internal Style PaintStyle { get; private set; }
-
+        /// <summary>
+        /// The recording canvas notes shapes and colours only.
+        /// </summary>
         public void SetStyle(Style style)
         {
-            PaintStyle = style;
         }
     }
 

@@ -456,16 +456,16 @@ namespace Android.Views
 
     public class Window : Java.Lang.Object
     {
-        internal WindowManagerFlags Flags { get; private set; }
-
         public bool RequestFeature(WindowFeatures featureId)
         {
             return true;
         }
 
+        /// <summary>
+        /// The console device draws no title or status bar, so window flags change nothing.
+        /// </summary>
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask)
         {
-            Flags = (Flags & ~mask) | (flags & mask);
         }
     }
 }
