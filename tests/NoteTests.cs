@@ -95,13 +95,15 @@ namespace Ixtelio.Tests
             var kept = app.Do("item gridView 7", "text answer1TextView changed", "recreate", "screen");
             Assert.Contains("emotionTextView TextView \"怒り\"", kept);
             Assert.Contains("answer1TextView CustomEditText \"changed\"", kept);
+            Assert.Contains(Image + id + ".jpg 600x800", kept);
 
             var detail = app.Do("tap saveButton", "screen");
             Assert.Contains("answer1TextView TextView \"changed\"", detail);
             Assert.DoesNotContain("== dialog", detail);
             var note = DataManager.Instance.GetNoteItems().Single();
             Assert.Equal((id, EmotionType.Anger, "a0", "changed", true), (note.Id, note.EmotionType, note.Answer0, note.Answer1, note.HasImage));
-            Assert.True(File.Exists(note.ImageFilePath));
+            Assert.Contains(Image + id + ".jpg 600x800", detail);
+            Assert.True(new FileInfo(note.ImageFilePath).Length > 0);
         }
 
         [Fact]

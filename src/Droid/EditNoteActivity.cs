@@ -209,7 +209,10 @@ namespace Ixtelio.Droid
         protected override void OnDestroy ()
         {
             // Bitmapインスタンスの解放
-            ImageUtility.DisposeImage(selectedImageView);
+            if (!this.IsChangingConfigurations)
+            {
+                ImageUtility.DisposeImage(selectedImageView);
+            }
 
             base.OnDestroy ();
         }

@@ -377,6 +377,7 @@ namespace Android.Runtime
         {
             var old = Top ?? throw new ArgumentException("no activity");
             var state = new Android.OS.Bundle();
+            old.IsChangingConfigurations = true;
             old.Pause();
             old.SaveState(state);
             old.Stop();
