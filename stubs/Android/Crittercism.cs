@@ -9,7 +9,6 @@ namespace CrittercismAndroid
         /// <summary>Prints "crashreport: init"; no report is ever sent.</summary>
         public static void Init(Context context, string appId)
         {
-            global::Crittercism.Android.CrashReporting.AppId = appId;
             Device.Print("crashreport: init");
         }
     }
@@ -17,9 +16,10 @@ namespace CrittercismAndroid
 
 namespace Crittercism.Android
 {
+    /// <summary>
+    /// Only the namespace, which the splash screen imports, is needed.
+    /// </summary>
     public static class CrashReporting
     {
-        /// <summary>The app id given to Init, null before it.</summary>
-        public static string AppId { get; internal set; }
     }
 }

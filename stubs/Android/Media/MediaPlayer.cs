@@ -15,7 +15,7 @@ namespace Android.Media
     /// </summary>
     public class MediaPlayer : Java.Lang.Object
     {
-        enum State { Idle, Initialized, Prepared, Started, Paused, Stopped, Completed, End }
+        enum State { Idle, Initialized, Prepared, Started, Paused, Completed, End }
 
         readonly object gate = new object();
         readonly Stopwatch clock = new Stopwatch();
@@ -68,7 +68,7 @@ namespace Android.Media
         {
             lock (gate)
             {
-                Require("prepare", State.Initialized, State.Stopped);
+                Require("prepare", State.Initialized);
                 duration = WavDuration(file);
                 position = 0;
                 state = State.Prepared;
@@ -107,16 +107,6 @@ namespace Android.Media
             }
         }
 
-        /// <summary>Prepare is needed again before the next Start.</summary>
-        public void Stop()
-        {
-            lock (gate)
-            {
-                Require("stop", State.Prepared, State.Started, State.Paused, State.Stopped, State.Completed);
-                Halt(State.Stopped);
-            }
-        }
-
         public void SeekTo(int msec)
         {
             lock (gate)
@@ -128,17 +118,6 @@ namespace Android.Media
                     clock.Restart();
                     ScheduleCompletion();
                 }
-            }
-        }
-
-        /// <summary>Back to the idle state, where a new data source can be set.</summary>
-        public void Reset()
-        {
-            lock (gate)
-            {
-                Halt(State.Idle);
-                position = duration = 0;
-                file = null;
             }
         }
 

@@ -267,14 +267,7 @@ namespace Android.Runtime
             }
             var previous = Top;
             previous?.Pause();
-            var activity = (Activity)Activator.CreateInstance(intent.Component);
-            activity.Intent = intent;
-            activity.Caller = caller;
-            activity.RequestCode = requestCode;
-            stack.Add(activity);
-            Print("start: " + intent.Component.Name);
-            activity.Create(null);
-            activity.Resume();
+            Open(caller, intent, requestCode, null);
             if (previous != null)
             {
                 previous.Stop();
@@ -284,6 +277,21 @@ namespace Android.Runtime
                     previous.Destroy();
                 }
             }
+        }
+
+        /// <summary>
+        /// Puts a new activity of the intent's class on top, then creates it from the state and resumes it.
+        /// </summary>
+        static void Open(Activity caller, Intent intent, int requestCode, Android.OS.Bundle state)
+        {
+            var activity = (Activity)Activator.CreateInstance(intent.Component);
+            activity.Intent = intent;
+            activity.Caller = caller;
+            activity.RequestCode = requestCode;
+            stack.Add(activity);
+            Print("start: " + intent.Component.Name);
+            activity.Create(state);
+            activity.Resume();
         }
 
         static void OpenImplicit(Activity caller, Intent intent, int requestCode)
@@ -382,14 +390,8 @@ namespace Android.Runtime
             old.SaveState(state);
             old.Stop();
             old.Destroy();
-            var fresh = (Activity)Activator.CreateInstance(old.GetType());
-            fresh.Intent = old.Intent;
-            fresh.Caller = old.Caller;
-            fresh.RequestCode = old.RequestCode;
-            stack[stack.Count - 1] = fresh;
-            Print("start: " + old.GetType().Name);
-            fresh.Create(state);
-            fresh.Resume();
+            stack.Remove(old);
+            Open(old.Caller, old.Intent, old.RequestCode, state);
         }
 
         static void Screen()

@@ -74,12 +74,10 @@ namespace Android.Support.V4.App
         public Android.Views.View View { get; internal set; }
         public Bundle Arguments { get; set; }
         public Fragment TargetFragment { get; private set; }
-        public int TargetRequestCode { get; private set; }
 
         public void SetTargetFragment(Fragment fragment, int requestCode)
         {
             TargetFragment = fragment;
-            TargetRequestCode = requestCode;
         }
 
         public void StartActivity(Intent intent)

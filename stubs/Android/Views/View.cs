@@ -78,7 +78,6 @@ namespace Android.Views
         public Context Context { get; }
         public Android.Content.Res.Resources Resources { get { return Context.Resources; } }
         public int Id { get; set; } = -1;
-        public ViewGroup Parent { get; internal set; }
         public float Alpha { get; set; } = 1f;
         public ViewStates Visibility { get; set; }
         public bool Enabled { get; set; } = true;
@@ -224,13 +223,11 @@ namespace Android.Views
         public void AddView(View child)
         {
             children.Add(child);
-            child.Parent = this;
         }
 
         public void RemoveView(View child)
         {
             children.Remove(child);
-            child.Parent = null;
         }
 
         public void RequestDisallowInterceptTouchEvent(bool disallowIntercept)
