@@ -40,7 +40,7 @@ namespace Ixtelio
 
 			// tick指定可能なタイマを作成
 			this.timer = new System.Timers.Timer(timerInterval);
-			this.timer.Enabled = true;
+			this.timer.Enabled = false;
 			this.timer.AutoReset = true;
 			// Elapsed runs on a thread-pool thread, so OnUpdate handlers must marshal to the UI
 			// thread themselves.

@@ -63,11 +63,14 @@ namespace Ixtelio
             get { return Application.Context.CacheDir.AbsolutePath; }
         }
 
+        /// <summary>
+        /// Raw resources have no sub-folders, so only the name, without folder and extension, makes
+        /// the address.
+        /// </summary>
         public static string BuildBundleFilePath(string fileName)
         {
-            var dir = Path.GetDirectoryName(fileName);
             var file = Path.GetFileNameWithoutExtension(fileName);
-            return "android.resource://" + Path.Combine(Application.Context.PackageName, "raw", Path.Combine(dir, file));
+            return "android.resource://" + Path.Combine(Application.Context.PackageName, "raw", file);
         }
         
 

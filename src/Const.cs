@@ -20,7 +20,7 @@ namespace Ixtelio
 
 		public const int PhotoIconResourceId = Resource.Drawable.ic_photo;
 		public const int PhotoLargeIconResourceId = Resource.Drawable.ic_photo_large;
-		public const int EmotionPlaceholderResourceId = 2130837595;
+		public const int EmotionPlaceholderResourceId = Resource.Drawable.emotion0;
 		public const int Bg1ResourceId = Resource.Drawable.bg1;
 
 		public const float NoteImageMaxWidth = 800f;

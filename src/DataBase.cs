@@ -24,14 +24,13 @@ namespace Ixtelio
         {
             lock (locker)
             {
-                // Table<T>() is lazy, so the query actually runs after the lock is released, when
-                // the caller enumerates.
+                // Table<T>() is lazy, so the query is run into a list while the lock is held.
                 IEnumerable<T> items = this.Table<T>();
                 if (items != null && condition != null)
                 {
                     items = items.Where(condition);
                 }
-                return items;
+                return items.ToList();
             }
         }
         public T GetItem<T>(int id) where T : ITableEntity, new()

@@ -62,6 +62,8 @@ namespace Ixtelio.Tests
             // The detail screen shows the stored photo, turned upright by its EXIF orientation.
             Assert.Contains(Image + note.Id + ".jpg 600x800", detail);
             Assert.Contains("心のノートに保存しました。", detail.Substring(detail.IndexOf("== dialog")));
+            // A recreate brings the dialog back once.
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(app.Do("recreate", "screen"), "== dialog"));
 
             var list = app.Do("tap okButton", "back", "screen");
             Assert.Contains(string.Format("[0] {0} | {1} | {2} | ic_joy 8x8 | 嬉しい | a0", note.YearMonthString, note.DayString, note.WeekdayString), list);
@@ -95,7 +97,8 @@ namespace Ixtelio.Tests
             var kept = app.Do("item gridView 7", "text answer1TextView changed", "recreate", "screen");
             Assert.Contains("emotionTextView TextView \"怒り\"", kept);
             Assert.Contains("answer1TextView CustomEditText \"changed\"", kept);
-            Assert.Contains(Image + id + ".jpg 600x800", kept);
+            // The photo comes back through a file, as a 600x800 bitmap would overflow the saved state.
+            Assert.Contains(Image + "SelectedImage.png 600x800", kept);
 
             var detail = app.Do("tap saveButton", "screen");
             Assert.Contains("answer1TextView TextView \"changed\"", detail);

@@ -72,7 +72,7 @@ namespace Ixtelio.Droid
 			(this.TargetFragment as IClickListener ?? Activity as IClickListener)?.OnDialogElementClick(sender, new ClickEventArgs () {
 				requestCode = Arguments.GetInt ("requestCode"),
 				orgArgs = e,
-				extraArguments = Arguments.GetBundle ("extraArguments")
+				extraArguments = Arguments.GetBundle ("args")
 			});
 		}
 	}

@@ -50,10 +50,10 @@ namespace Ixtelio.Droid
 			using (TypedArray a = context.ObtainStyledAttributes(attrs, Resource.Styleable.CustomButton))
 			{
 				// もしBackgroundでGradient curvature を設定していたなら、curvatureを有効にする。
-				if (Background is GradientDrawable)
+				if (Background is GradientDrawable && a.HasValue(Resource.Styleable.CustomButton_curvature))
 				{
-					// The attribute colour replaces the gradient's fill; other background types
-					// are left as they are.
+					// The attribute colour replaces the gradient's fill; without the attribute, or
+					// with other background types, the background is left as it is.
 					Android.Graphics.Color color = a.GetColor(Resource.Styleable.CustomButton_curvature, 2131296333);
 					((GradientDrawable)Background).SetColor(color.ToArgb());	
 				}

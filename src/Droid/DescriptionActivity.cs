@@ -579,8 +579,8 @@ namespace Ixtelio.Droid
 			}
 
 			// 親Viewに寸法決定してもらうため2つを結合
-			widthMeasureSpec = Android.Views.View.MeasureSpec.MakeMeasureSpec(sizeW, modeW);
-			heightMeasureSpec = Android.Views.View.MeasureSpec.MakeMeasureSpec(sizeH, modeH);
+			widthMeasureSpec = Android.Views.View.MeasureSpec.MakeMeasureSpec(sizeW, MeasureSpecMode.Exactly);
+			heightMeasureSpec = Android.Views.View.MeasureSpec.MakeMeasureSpec(sizeH, MeasureSpecMode.Exactly);
 
 			SetMeasuredDimension(widthMeasureSpec, heightMeasureSpec);
 			base.OnMeasure(widthMeasureSpec, heightMeasureSpec);

@@ -209,10 +209,7 @@ namespace Ixtelio.Droid
         protected override void OnDestroy ()
         {
             // Bitmapインスタンスの解放
-            if (!this.IsChangingConfigurations)
-            {
-                ImageUtility.DisposeImage(selectedImageView);
-            }
+            ImageUtility.DisposeImage(selectedImageView);
 
             base.OnDestroy ();
         }
@@ -225,9 +222,17 @@ namespace Ixtelio.Droid
             outState.PutInt("Type", (int)this.type);
             var bundle = BundleHelper.NoteItemToBundle(this.item);
             outState.PutBundle("Item", bundle);
-            // The bitmap itself is parcelled so a picked but unsaved photo survives rotation;
-            // LoadState reads it back under the same key.
-            outState.PutParcelable("SelectedImage", this.selectedImage);
+            // A picked but unsaved photo survives rotation in a cache file, since the state is too
+            // small for the bitmap itself; LoadState reads the file's path under the same key.
+            if (this.selectedImage != null)
+            {
+                var path = System.IO.Path.Combine(CommonPath.CachePath, "SelectedImage.png");
+                using (var fs = new System.IO.FileStream(path, System.IO.FileMode.Create))
+                {
+                    this.selectedImage.Compress(Bitmap.CompressFormat.Png, 100, fs);
+                }
+                outState.PutString("SelectedImage", path);
+            }
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
@@ -291,9 +296,10 @@ namespace Ixtelio.Droid
 
             if (savedInstanceState != null)
             {
-                // After restore the parcelled bitmap is used even if item.HasImage is true, so a
+                // After restore the saved photo file is used even if item.HasImage is true, so a
                 // deleted or re-picked photo is not brought back from storage.
-                this.selectedImage = (Bitmap)savedInstanceState.GetParcelable("SelectedImage");
+                var path = savedInstanceState.GetString("SelectedImage");
+                this.selectedImage = path != null ? BitmapFactory.DecodeFile(path, null) : null;
             }
             else
             {
@@ -442,9 +448,7 @@ namespace Ixtelio.Droid
             {
                 var dialog = new Dialog(this.Activity);
                 dialog.Window.RequestFeature(WindowFeatures.NoTitle);
-                // Passes LayoutInScreen as the flag mask, so only that bit of Fullscreen is
-                // applied.
-                dialog.Window.SetFlags(WindowManagerFlags.Fullscreen, WindowManagerFlags.LayoutInScreen);
+                dialog.Window.SetFlags(WindowManagerFlags.Fullscreen, WindowManagerFlags.Fullscreen);
                 dialog.SetContentView(Resource.Layout.fragment_editpage_first);
 
                 var closeButton = dialog.FindViewById<ImageView>(Resource.Id.closeButton);

@@ -70,6 +70,7 @@ namespace Ixtelio.Droid
 			// decoder may round that down to 2, which leaves 1500 px, and the exact scaling below
 			// handles the rest.
 			var bitmap = BitmapFactory.DecodeStream(iStream, null, options);
+			iStream.Close();
 
 			// Returns null when the decoder cannot read the data, such as a non-image or corrupt
 			// file.

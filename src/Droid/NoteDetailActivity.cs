@@ -30,7 +30,7 @@ namespace Ixtelio.Droid
             {
                 var dialog = new Dialog(this.Activity);
                 dialog.Window.RequestFeature(WindowFeatures.NoTitle);
-                dialog.Window.SetFlags(WindowManagerFlags.Fullscreen, WindowManagerFlags.LayoutInScreen);
+                dialog.Window.SetFlags(WindowManagerFlags.Fullscreen, WindowManagerFlags.Fullscreen);
                 dialog.SetContentView(Resource.Layout.fragment_notedetail_savedone);
 
                 // The detail activity's "itemId" extra chooses the note the dialog describes.
@@ -107,10 +107,10 @@ namespace Ixtelio.Droid
 
             // Only a save of a new page sets "isNew"; edits finish without the dialog.
             var isNew = this.Intent.GetBooleanExtra("isNew", false);
-            if (isNew)
+            if (isNew && savedInstanceState == null)
             {
-                // On recreation the dialog comes back from saved fragment state, but this still
-                // runs, since it ignores savedInstanceState.
+                // On recreation the dialog comes back from saved fragment state, so it is shown on
+                // the first create only.
                 NoteDetailActivity.SaveDoneDialogFragment.Show(this.SupportFragmentManager);
             }
         }

@@ -20,6 +20,7 @@ namespace Ixtelio.Droid
     public class SplashActivity : Activity
     {
         private bool activateMain;
+        private int resumeCount;
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -38,8 +39,9 @@ namespace Ixtelio.Droid
             // Set true on each resume and false on pause, so the delayed start happens only if the
             // splash is still in front.
             this.activateMain = true;
+            var count = ++this.resumeCount;
 
-            Task.Factory.StartNew(this.DelayStartActivity);
+            Task.Factory.StartNew(() => this.DelayStartActivity(count));
         }
 
         protected override void OnPause()
@@ -48,13 +50,13 @@ namespace Ixtelio.Droid
             this.activateMain = false;
         }
 
-        private async void DelayStartActivity()
+        private async void DelayStartActivity(int count)
         {
             // Waits one second, then checks the flag; pausing before that skips the launch, and
-            // the next resume starts a new wait.
+            // the next resume starts a new wait, which alone may launch.
             await Task.Delay(1000);
 
-            if (this.activateMain)
+            if (this.activateMain && count == this.resumeCount)
             {
                 this.StartActivity(typeof(MainActivity));
             }

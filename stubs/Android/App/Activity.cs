@@ -60,7 +60,6 @@ namespace Android.App
 
         public Intent Intent { get; set; }
         public bool IsFinishing { get; private set; }
-        public bool IsChangingConfigurations { get; internal set; }
         public LayoutInflater LayoutInflater { get { return new LayoutInflater(this); } }
 
         public string Title

@@ -282,6 +282,11 @@ namespace Android.Content.Res
             return value == null ? new Color(defValue) : Device.Resources.ParseColor(value);
         }
 
+        public bool HasValue(int index)
+        {
+            return set?.Custom(Device.Resources.GetName(attrs[index])) != null;
+        }
+
         public void Recycle()
         {
         }

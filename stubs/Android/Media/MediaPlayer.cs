@@ -40,7 +40,7 @@ namespace Android.Media
         }
 
         /// <summary>
-        /// android.resource://&lt;package&gt;/raw/&lt;path&gt; is the file Resources/raw/&lt;path&gt;.&lt;ext&gt; in the app's folder.
+        /// android.resource://&lt;package&gt;/raw/&lt;name&gt; is the file Resources/raw/&lt;name&gt;.&lt;ext&gt; in the app's folder; raw has no sub-folders.
         /// </summary>
         public void SetDataSource(Context context, Android.Net.Uri uri)
         {
@@ -49,11 +49,11 @@ namespace Android.Media
                 Require("setDataSource", State.Idle);
                 var segments = uri.PathSegments;
                 string found = null;
-                if (uri.Scheme == "android.resource" && uri.Authority == Device.PackageName && segments.Count > 1 && segments[0] == "raw")
+                if (uri.Scheme == "android.resource" && uri.Authority == Device.PackageName && segments.Count == 2 && segments[0] == "raw")
                 {
-                    var dir = Path.Combine(new[] { Device.AppDir, "Resources", "raw" }.Concat(segments.Skip(1).Take(segments.Count - 2)).ToArray());
+                    var dir = Path.Combine(Device.AppDir, "Resources", "raw");
                     found = Directory.Exists(dir) ? Directory.GetFiles(dir).OrderBy(f => f)
-                        .FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == segments.Last()) : null;
+                        .FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == segments[1]) : null;
                 }
                 if (found == null)
                 {

@@ -1,5 +1,6 @@
 // Stand-in for the Android platform: Bundle and the parcel types, written from the app's calls.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Android.OS
 {
@@ -18,7 +19,9 @@ namespace Android.OS
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        T Get<T>(string key, T defaultValue)
+        internal void Put(string key, object value) { values[key] = value; }
+
+        internal T Get<T>(string key, T defaultValue)
         {
             return values.TryGetValue(key, out var value) && value is T t ? t : defaultValue;
         }
@@ -37,5 +40,17 @@ namespace Android.OS
         public Bundle GetBundle(string key) { return Get<Bundle>(key, null); }
         public void PutParcelable(string key, IParcelable value) { values[key] = value; }
         public IParcelable GetParcelable(string key) { return Get<IParcelable>(key, null); }
+
+        /// <summary>
+        /// The bytes the values take in a parcel: a bitmap's pixels, two a character, eight for the rest.
+        /// </summary>
+        internal int ParcelSize
+        {
+            get
+            {
+                return values.Values.Sum(v => v is Bundle b ? b.ParcelSize : v is Android.Graphics.Bitmap bitmap ? bitmap.Width * bitmap.Height * 4
+                    : v is string s ? 2 * s.Length : v is string[] a ? a.Sum(x => 2 * (x?.Length ?? 0)) : 8);
+            }
+        }
     }
 }

@@ -385,9 +385,13 @@ namespace Android.Runtime
         {
             var old = Top ?? throw new ArgumentException("no activity");
             var state = new Android.OS.Bundle();
-            old.IsChangingConfigurations = true;
             old.Pause();
             old.SaveState(state);
+            // The saved state goes to the system in one binder transaction, which holds 1 MB.
+            if (state.ParcelSize > 1024 * 1024)
+            {
+                throw new Java.Lang.Exception("android.os.TransactionTooLargeException: data parcel size " + state.ParcelSize + " bytes");
+            }
             old.Stop();
             old.Destroy();
             stack.Remove(old);

@@ -22,6 +22,27 @@ namespace Android.Support.V4.App
         public FragmentManager SupportFragmentManager { get; }
 
         /// <summary>
+        /// Dialog fragments that were showing when the state was saved come back as new instances
+        /// of their class with their arguments.
+        /// </summary>
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            foreach (var shown in savedInstanceState?.Get<DialogFragment[]>("android:support:fragments", null) ?? new DialogFragment[0])
+            {
+                var fragment = (DialogFragment)Activator.CreateInstance(shown.GetType());
+                fragment.Arguments = shown.Arguments;
+                fragment.Show(SupportFragmentManager, null);
+            }
+        }
+
+        protected override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.Put("android:support:fragments", SupportFragmentManager.DialogFragments.Where(f => Dialogs.Contains(f.Dialog)).ToArray());
+        }
+
+        /// <summary>
         /// Fragments resume after their activity and pause before it.
         /// </summary>
         internal override void Resume()
@@ -41,6 +62,7 @@ namespace Android.Support.V4.App
     {
         internal readonly FragmentActivity Activity;
         internal readonly List<Fragment> Fragments = new List<Fragment>();
+        internal readonly List<DialogFragment> DialogFragments = new List<DialogFragment>();
 
         internal FragmentManager(FragmentActivity activity)
         {
@@ -110,6 +132,7 @@ namespace Android.Support.V4.App
         public void Show(FragmentManager manager, string tag)
         {
             Activity = manager.Activity;
+            manager.DialogFragments.Add(this);
             OnCreate(null);
             Dialog = OnCreateDialog(null);
             Dialog.OnDismissed = () => OnDismiss(Dialog);
