@@ -276,15 +276,21 @@ namespace Android.Content.Res
             this.attrs = attrs;
         }
 
+        /// <summary>The attribute's text in the layout, or null where the layout does not set it.</summary>
+        string Value(int index)
+        {
+            return set?.Custom(Device.Resources.GetName(attrs[index]));
+        }
+
         public Color GetColor(int index, int defValue)
         {
-            var value = set?.Custom(Device.Resources.GetName(attrs[index]));
+            var value = Value(index);
             return value == null ? new Color(defValue) : Device.Resources.ParseColor(value);
         }
 
         public bool HasValue(int index)
         {
-            return set?.Custom(Device.Resources.GetName(attrs[index])) != null;
+            return Value(index) != null;
         }
 
         public void Recycle()

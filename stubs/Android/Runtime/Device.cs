@@ -388,9 +388,10 @@ namespace Android.Runtime
             old.Pause();
             old.SaveState(state);
             // The saved state goes to the system in one binder transaction, which holds 1 MB.
-            if (state.ParcelSize > 1024 * 1024)
+            var size = state.ParcelSize;
+            if (size > 1024 * 1024)
             {
-                throw new Java.Lang.Exception("android.os.TransactionTooLargeException: data parcel size " + state.ParcelSize + " bytes");
+                throw new Java.Lang.Exception("android.os.TransactionTooLargeException: data parcel size " + size + " bytes");
             }
             old.Stop();
             old.Destroy();
