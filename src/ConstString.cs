@@ -56,7 +56,7 @@ namespace Ixtelio
 		};
 		public const string EditNoteUnknownFeeling = "未選択";
 		/// <summary>
-		/// {0} takes an emotion label, e.g. "嬉しいのあなた".
+		/// {0} takes the page's date, e.g. "2026.12.13のあなた".
 		/// </summary>
 		public const string EditNoteTitleFormat = "{0}のあなた";
 		public const string EditNoteTitleForCreate = "新しい１ページ";

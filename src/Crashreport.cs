@@ -11,7 +11,7 @@ namespace Ixtelio
 		public static void Init(Android.Content.Context applicationContext)
 		{
 			// Init Crittercism
-			CrittercismAndroid.Crittercism.Init(applicationContext, "YOUR_CRITTERCISM_APP_ID");
+			CrittercismAndroid.Crittercism.Init(applicationContext, Const.CrittercismID);
 		}
 	}
 }

@@ -119,9 +119,9 @@ namespace Ixtelio
         public string EmotionBGFileName {
             get
             {
-                // Unknown uses the literal "bg1" rather than the default emotion's entry in
+                // Unknown uses Const.Bg1FileName rather than the default emotion's entry in
                 // EmotionBGFileNames.
-                return (EmotionType == EmotionType.Unknown) ? "bg1" : Const.EmotionBGFileNames[EmotionTypeInt];
+                return (EmotionType == EmotionType.Unknown) ? Const.Bg1FileName : Const.EmotionBGFileNames[EmotionTypeInt];
             }
         }
 

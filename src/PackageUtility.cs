@@ -15,7 +15,7 @@ namespace Ixtelio
 		/// activity must be non-null despite its default, because it starts the intent. The action
 		/// defaults to the VIEW action.
 		/// </summary>
-		public static void OpenApplication(string url, Activity activity = null, string action = "android.intent.action.VIEW")
+		public static void OpenApplication(string url, Activity activity = null, string action = DefaultAction)
         {
 			Android.Net.Uri uri = Android.Net.Uri.Parse(url);                                     
 			Intent openUrl = new Intent(action, uri);

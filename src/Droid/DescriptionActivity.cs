@@ -147,7 +147,7 @@ namespace Ixtelio.Droid
 			indicator.Distance = 20;
 			indicator.Radius = 5;
 
-			this.Title = "アプリのご説明";
+			this.Title = ConstString.DescriptionScreenTitle;
 
 			// The initial state is set directly, because no scroll event fires for the first page.
 			UpdateArrowButton();
@@ -189,7 +189,7 @@ namespace Ixtelio.Droid
 
 			// The last page turns the skip button into a close button with a different colour. The
 			// background must be a GradientDrawable, or the cast will throw.
-			skipButton.Text = isEnd ? "とじる" : "あとで読む";
+			skipButton.Text = isEnd ? ConstString.DescriptionButtonTitleClose : ConstString.DescriptionButtonTitleLater;
 
 			int skipBgResourceId = isEnd ? Resource.Color.orange : Resource.Color.green;
 

@@ -145,10 +145,10 @@ namespace Ixtelio.Droid
                     // 過去ノートの編集は確認して
                     TwoButtonDialogFragment.Show(this.SupportFragmentManager,
                         (int)DialogCode.EmotionChangeAlert,
-                        "「気持ち」を変更すると設問が変わります",
-                        "あなたの書いた内容はそのままに、3つ目の設問が「気持ち」に合わせて変わるのでお気をつけください。",
-                        "OK",
-                        "キャンセル",
+                        ConstString.EditNoteFeelingChangeAlertTitle,
+                        ConstString.EditNoteFeelingChangeAlertMessage,
+                        ConstString.OK,
+                        ConstString.Cancel,
                         null);
                 }
             };
@@ -165,8 +165,8 @@ namespace Ixtelio.Droid
                 {
                     SelectDialogFragment.Show(this.SupportFragmentManager,
                         (int)DialogCode.ImageEditSelector,
-                        "今ある写真をどうしますか？",
-                        new string[] {"写真を選び直す", "写真を削除する", "キャンセル"},
+                        ConstString.EditNoteImageChangeTitle,
+                        new string[] {ConstString.EditNoteImageChangeChange, ConstString.EditNoteImageChangeDelete, ConstString.Cancel},
                         null);
                 }
             };
@@ -312,19 +312,18 @@ namespace Ixtelio.Droid
 
         private void UpdateView()
         {
-            var titleText = (this.type == WriteType.Create) ? "新しい１ページ" : "過去ページの編集";
-            this.Title = titleText;
-            titleTextView.Text = string.Format ("{0}のあなた", item.Date.ToString("yyyy.MM.dd"));
-            descriptionTextView.Text = (this.type == WriteType.Create) ? "あなたの心のノートに新しい１ページを追加します。質問に答えて気持ちを整理しましょう。" : "書き込み内容を編集します。修正したら保存ボタンを押してください。";
-            saveButton.Text = (this.type == WriteType.Create) ? "保存" : "上書き保存";
+            this.Title = (this.type == WriteType.Create) ? ConstString.EditNoteTitleForCreate : ConstString.EditNoteTitleForEdit;
+            titleTextView.Text = string.Format (ConstString.EditNoteTitleFormat, item.Date.ToString("yyyy.MM.dd"));
+            descriptionTextView.Text = (this.type == WriteType.Create) ? ConstString.EditNoteDescriptsionForCreate : ConstString.EditNoteDescriptsionForEdit;
+            saveButton.Text = (this.type == WriteType.Create) ? ConstString.EditNoteSaveLabelForCreate : ConstString.EditNoteSaveLabelForEdit;
 
             // EmotionType.Unknown has no entry in the resource tables, so it falls back to the
             // default drawables.
             var bgResourceId = item.EmotionType == EmotionType.Unknown ? Resource.Drawable.bg_emotion0 : Const.EmotionBgResourceIds[item.EmotionTypeInt];
             ImageUtility.SetResourceToImageView(this, bgView, bgResourceId);
 
-            emotionTextView.Text = item.EmotionType != EmotionType.Unknown ? item.EmotionLabel : "未選択";
-            var emotionResourceId = item.EmotionType != EmotionType.Unknown ? Const.EmotionResourceIds[item.EmotionTypeInt] : Resource.Drawable.emotion0;
+            emotionTextView.Text = item.EmotionType != EmotionType.Unknown ? item.EmotionLabel : ConstString.EditNoteUnknownFeeling;
+            var emotionResourceId = item.EmotionType != EmotionType.Unknown ? Const.EmotionResourceIds[item.EmotionTypeInt] : Const.EmotionPlaceholderResourceId;
             ImageUtility.SetResourceToImageView(this, emotionImageView, emotionResourceId);
 
             answer0TextView.Text = item.Answer0;
@@ -367,9 +366,8 @@ namespace Ixtelio.Droid
                     this.selectedImage = null;
                 }
 
-                // Loads the picked image through ImageUtility.LoadFromUri with 800 as its last
-                // argument.
-                this.selectedImage = ImageUtility.LoadFromUri(this, data.Data, 800);
+                // The picked image is loaded at most Const.NoteImageMaxWidth wide.
+                this.selectedImage = ImageUtility.LoadFromUri(this, data.Data, (int)Const.NoteImageMaxWidth);
             }
 
             this.UpdateView();
@@ -491,9 +489,9 @@ namespace Ixtelio.Droid
                 // 入力不足
                 OneButtonDialogFragment.Show(this.SupportFragmentManager,
                     (int)DialogCode.NoEmotionAlert,
-                    "「気持ち」が選択されていません",
-                    "あなたが選んだ「気持ち」のボタンをタッチして、「気持ち」を選択してから保存してください。",
-                    "OK",
+                    ConstString.EditNoteNoFeelingAlertTitle,
+                    ConstString.EditNoteNoFeelingAlertMessage,
+                    ConstString.OK,
                     null);
             }
         }

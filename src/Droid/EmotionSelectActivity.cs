@@ -52,7 +52,7 @@ namespace Ixtelio.Droid
                 // label.
                 if(convertView == null)
                 {
-                    var inflater = context.GetSystemService ("layout_inflater") as LayoutInflater;
+                    var inflater = context.GetSystemService (Context.LayoutInflaterService) as LayoutInflater;
                     convertView = inflater.Inflate(Resource.Layout.fragment_select_emotions, parent, false);
                 }
                 
@@ -69,7 +69,7 @@ namespace Ixtelio.Droid
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            this.Title = "「気持ち」を選ぶ";
+            this.Title = ConstString.EmotionSelectTitle;
             this.SetContentView(Resource.Layout.activity_selectemotion);
 
             // ツールバー準備

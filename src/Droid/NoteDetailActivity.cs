@@ -137,11 +137,11 @@ namespace Ixtelio.Droid
         public override bool OnCreateOptionsMenu (IMenu menu)
         {
             // メニュー（編集）
-            var menuItem = menu.Add ("編集");
+            var menuItem = menu.Add (ConstString.Edit);
 
             menuItem.SetShowAsAction (ShowAsAction.Always | ShowAsAction.WithText);
 
-            menuItem.SetTitle ("編集");
+            menuItem.SetTitle (ConstString.Edit);
 
             return true;
         }
