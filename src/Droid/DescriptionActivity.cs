@@ -95,7 +95,7 @@ namespace Ixtelio.Droid
 		{
 			base.OnCreate(savedInstanceState);
 
-			SetContentView(Ixtelio.Droid.Resource.Layout.Description);
+			SetContentView(Resource.Layout.Description);
 
 			var toolBar	= this.FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolBar);
 			SetSupportActionBar(toolBar);
@@ -379,7 +379,7 @@ namespace Ixtelio.Droid
 			}
 			else if(obj is View)
 			{
-				return view.Equals((View)obj);
+				return view.Equals(obj);
 			}
 
 			return false;

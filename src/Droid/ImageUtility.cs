@@ -45,7 +45,7 @@ namespace Ixtelio.Droid
 			// The first pass reads only the dimensions, so the full-size image never has to fit in
 			// memory. The stream it uses is spent, so a second one is opened for the real decode.
 			options.InJustDecodeBounds = true;
-			var stream = BitmapFactory.DecodeStream(iStream, null, options);
+			BitmapFactory.DecodeStream(iStream, null, options);
 			iStream.Close();
 
 			// 必要に応じてサイズを圧縮するためのパラメータを設定する
@@ -57,7 +57,7 @@ namespace Ixtelio.Droid
 				// これによりメモリを節約して読み込む事が出来る
 
 				// 等倍での横幅 : 最大サイズの横幅 = X : 1 を逆数にしたらいい
-				options.InSampleSize = (int)Math.Floor((float)options.OutWidth / (float)maxWidth);
+				options.InSampleSize = (int)Math.Floor((float)options.OutWidth / maxWidth);
 			}
 
 			// URI から InputStream を取得し直す
@@ -83,10 +83,10 @@ namespace Ixtelio.Droid
 			if(bitmap.Width > maxWidth)
 			{
 				// 最大サイズに縮小する
-				float resize = (float)maxWidth / (float)bitmap.Width;
+				float resize = (float)maxWidth / bitmap.Width;
 				// The height is scaled by the same factor to keep the aspect ratio. For example,
 				// 1500x2000 with maxWidth 1000 gives a factor of 0.667 and a height of 1333.
-				int height = (int)((float)bitmap.Height * resize);
+				int height = (int)(bitmap.Height * resize);
 
 				// スケール調整
 				// ※これが遅い
