@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Ixtelio.Tests
 {
-    /// <summary>Issue 5: the notes tab, writing and editing a page, the detail screen.</summary>
+    /// <summary>The notes tab, writing and editing a page, the detail screen.</summary>
     public class NoteTests
     {
         static readonly string Photo = Path.Combine(AppContext.BaseDirectory, "data", "photo6.jpg");

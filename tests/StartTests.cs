@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Ixtelio.Tests
 {
-    /// <summary>Issue 7: the splash, the main screen with three tabs, the tutorial, the info tab.</summary>
+    /// <summary>The splash, the main screen with three tabs, the tutorial, the info tab.</summary>
     public class StartTests
     {
         const string Main = "#00B19B";
